@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyGameObjectBehaviour : MonoBehaviour 
+{
+	public void DestroyInstance()
+	{
+		Destroy(gameObject);
+	}
+}
