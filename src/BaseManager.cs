@@ -465,7 +465,7 @@ public class BaseManager : MonoBehaviour
 	}
 
 	//Checks every event in the list, separated by commas (,)
-	protected bool VerifyEvents (XmlAttribute eventsAttribute, bool defaultValue)
+	protected static bool VerifyEvents (XmlAttribute eventsAttribute, bool defaultValue)
 	{
 		if (eventsAttribute != null) {
 			
@@ -813,7 +813,7 @@ public class BaseManager : MonoBehaviour
 		EpisodeManager.VideoCanvas.SetActive (false);
 	}
 	
-	protected void BlinkImage (GameObject spriteContainerToBlink, Sprite sprite1, Sprite sprite2)
+	public void BlinkImage (GameObject spriteContainerToBlink, Sprite sprite1, Sprite sprite2)
 	{
 		this.StartCoroutine (BlinkImageCoroutine (spriteContainerToBlink, sprite1, sprite2));
 	}

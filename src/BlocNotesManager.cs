@@ -78,7 +78,7 @@ public class BlocNotesManager : BaseManager
         ClearButtons(pageButtonContainer);
 
         // Disable Bloc Notes
-        BlocNotes.SetActive(false);
+        EpisodeManager.BlocNotes.SetActive(false);
     }
 
     void Awake()
@@ -101,6 +101,8 @@ public class BlocNotesManager : BaseManager
         if (EpisodeManager.SetupReady)
         {
             EpisodeManager.EventSystem.GetComponent<EventSystem>().SetSelectedGameObject(Selected);
+            // The notepad is open, so its notes count as read.
+            RestoreBlocNotesIcon();
         }
     }
 
@@ -215,7 +217,9 @@ public class BlocNotesManager : BaseManager
 
          if (!lastTurn && playSound && BlocNotes != null)
         {
-            BlocNotes.GetComponent<BlocNotesManager>().BlinkImage
+            // The notes panel is closed most of the time and cannot run coroutines, so the
+            // episode's manager, always active, runs the blink of the notepad item.
+            EpisodeManager.Instance.BlinkImage
             (
                 BlocNotes,
                 Resources.Load<Sprite>("Notepad"),

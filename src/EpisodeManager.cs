@@ -4,13 +4,11 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using NorsaTor.ExtensionMethods;
-using NorsaTor.Games.QuestsAndClues.Managers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using NorsaTor.SimpleMVPAssets;
 
 public class EpisodeManager : BaseManager
 {

@@ -23,7 +23,7 @@ public enum ResourcesEnum
 
     Fist = 1000,
     /// <summary>
-    /// Inventory values run 1000 to 1018 without gaps, so a new item takes 1019.
+    /// Inventory values run 1000 to 1020 without gaps, so a new item takes 1021.
     /// </summary>
     WoodPoles = 1001,
     AncientKnife = 1002,
@@ -43,6 +43,8 @@ public enum ResourcesEnum
     Phylactery = 1016,
     TreasureChest = 1017,
     Torch = 1018,
+    Notepad = 1019,
+    NotepadBlink = 1020,
 
     // ui 2000
     MainMenu = 2000,

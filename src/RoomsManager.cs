@@ -158,7 +158,7 @@ public class RoomsManager : BaseManager
 
         //SAVEGAME
         XmlNode savegameNode = activeRoomNode.SelectSingleNode("savegame");
-        BaseManager.EvaluateSaveGameNode(savegameNode);       
+        EvaluateSaveGameNode(savegameNode);       
 
         //Configura counter
         XmlNode counterConfigNode = activeRoomNode.SelectSingleNode("counterconfig");
@@ -181,7 +181,7 @@ public class RoomsManager : BaseManager
         foreach (XmlNode startingEventNode in startingEventNodeList)
         {
             XmlAttribute activeIfAttribute = startingEventNode.Attributes["activeif"];
-            bool isActiveIf = VerifyEvents(activeIfAttribute);
+            bool isActiveIf = VerifyEvents(activeIfAttribute, true);
             XmlAttribute disabledIfAttribute = startingEventNode.Attributes["disabledif"];
             bool isDisabledIf = VerifyEvents(disabledIfAttribute, false);
 
@@ -211,7 +211,7 @@ public class RoomsManager : BaseManager
             }
 
             XmlAttribute activeIfAttribute = globalEvent.Attributes["activeif"];
-            bool isActiveIf = VerifyEvents(activeIfAttribute);
+            bool isActiveIf = VerifyEvents(activeIfAttribute, true);
             XmlAttribute disabledIfAttribute = globalEvent.Attributes["disabledif"];
             bool isDisabledIf = VerifyEvents(disabledIfAttribute, false);
 
@@ -236,7 +236,7 @@ public class RoomsManager : BaseManager
         foreach(XmlNode background in backgroundList)
         {
             XmlAttribute activeIfAttribute = background.Attributes["activeif"];
-            bool isActiveIf = VerifyEvents(activeIfAttribute);
+            bool isActiveIf = VerifyEvents(activeIfAttribute, true);
             XmlAttribute disabledIfAttribute = background.Attributes["disabledif"];
             bool isDisabledIf = VerifyEvents(disabledIfAttribute, false);
 
@@ -244,7 +244,7 @@ public class RoomsManager : BaseManager
             { 
                 sceneBackground.GetComponent<Image>().sprite = Resources.Load<Sprite>(background.Attributes["resource"].InnerText.Trim());
                 Animator backgroundAnimator = sceneBackground.GetComponent<Animator>();                
-                ResourcesEnum animatorEnum = BaseManager.GetAnimatorAttribute(background);
+                ResourcesEnum animatorEnum = GetAnimatorAttribute(background);
                 // No animator attribute removes the existing Animator. A controller name that
                 // fails to load keeps the current animator unchanged.
                 if(backgroundAnimator != null && animatorEnum == ResourcesEnum.None)
@@ -298,7 +298,7 @@ public class RoomsManager : BaseManager
             foreach (XmlNode commentaryNode in commentaryNodes)
             {
                 XmlAttribute activeIfAttribute = commentaryNode.Attributes["activeif"];
-                bool isActiveIf = VerifyEvents(activeIfAttribute);
+                bool isActiveIf = VerifyEvents(activeIfAttribute, true);
                 XmlAttribute disabledIfAttribute = commentaryNode.Attributes["disabledif"];
                 bool isDisabledIf = VerifyEvents(disabledIfAttribute, false);
 
@@ -321,7 +321,7 @@ public class RoomsManager : BaseManager
             GameObject newButton = null;
 
             XmlAttribute activeIfAttribute = button.Attributes["activeif"];
-            bool isActiveIf = VerifyEvents(activeIfAttribute);
+            bool isActiveIf = VerifyEvents(activeIfAttribute, true);
             XmlAttribute disabledIfAttribute = button.Attributes["disabledif"];
             bool isDisabledIf = VerifyEvents(disabledIfAttribute, false);
 
@@ -331,19 +331,19 @@ public class RoomsManager : BaseManager
             {                
                 StringsEnum nameString = (StringsEnum)System.Enum.Parse(typeof(StringsEnum), button.Attributes["nameString"].InnerText.Trim());
                 ResourcesEnum iconResource = (ResourcesEnum)System.Enum.Parse(typeof(ResourcesEnum), button.Attributes["iconResource"].InnerText.Trim());
-                Vector2 absPosition = BaseManager.GetAbsolutePosition(button);
-                Vector2 relPosition = BaseManager.GetRelativePosition(button);
-                Vector2 size = BaseManager.GetSizeAttribute(button);
-                ResourcesEnum animator = BaseManager.GetAnimatorAttribute(button);
-                bool noRefresh = BaseManager.GetNoRefreshAttribute(button);
-                bool isInteractable = BaseManager.GetIsInteractableAttribute(button);
+                Vector2 absPosition = GetAbsolutePosition(button);
+                Vector2 relPosition = GetRelativePosition(button);
+                Vector2 size = GetSizeAttribute(button);
+                ResourcesEnum animator = GetAnimatorAttribute(button);
+                bool noRefresh = GetNoRefreshAttribute(button);
+                bool isInteractable = GetIsInteractableAttribute(button);
                                 
                 if (isInteractable)
                 {
                     // Only interactable buttons need descriptionString. An unknown enum name
                     // throws.
                     StringsEnum descriptionString = (StringsEnum)System.Enum.Parse(typeof(StringsEnum), button.Attributes["descriptionString"].InnerText.Trim());
-                    string waitLagValue = BaseManager.GetWaitLagAttribute(button);
+                    string waitLagValue = GetWaitLagAttribute(button);
 
                     if (!noRefresh)
                     {
@@ -384,7 +384,7 @@ public class RoomsManager : BaseManager
             }
 
             XmlAttribute activeIfAttribute = enviromentalText.Attributes["activeif"];
-            bool isActiveIf = VerifyEvents(activeIfAttribute);
+            bool isActiveIf = VerifyEvents(activeIfAttribute, true);
             XmlAttribute disabledIfAttribute = enviromentalText.Attributes["disabledif"];
             bool isDisabledIf = VerifyEvents(disabledIfAttribute, false);
 
@@ -464,7 +464,7 @@ public class RoomsManager : BaseManager
                 // Blocking only suppresses the text. The steps keep advancing on their timers.
                 if (!BlockEnvironmentalText)
                 {
-                    BaseManager.EvaluateConsiderationNode(considerationNode, EpisodeManager.ConsiderationsTextPrefab);
+                    EvaluateConsiderationNode(considerationNode, EpisodeManager.ConsiderationsTextPrefab);
                 }
             }
 
@@ -582,7 +582,7 @@ public class RoomsManager : BaseManager
         {
             //Set Counter
             XmlNode setCounterNode = buttonNode.SelectSingleNode("setcounter");
-            BaseManager.EvaluateSetCounterNode(setCounterNode);
+            EvaluateSetCounterNode(setCounterNode);
 
             // roomEventExecute is set by CounterValueReachedAction when the room counter reaches
             // its maximum. The button's own actions are then skipped for this click.
@@ -590,47 +590,47 @@ public class RoomsManager : BaseManager
             {
                 //SAVEGAME
                 XmlNode savegameNode = buttonNode.SelectSingleNode("savegame");
-                BaseManager.EvaluateSaveGameNode(savegameNode);
+                EvaluateSaveGameNode(savegameNode);
 
                 //INSTANTIATE PREFAB
                 XmlNode instantiatePrefabNode = buttonNode.SelectSingleNode("instantiateprefab");
-                BaseManager.EvaluateInstatiatePrefabNode(instantiatePrefabNode);
+                EvaluateInstatiatePrefabNode(instantiatePrefabNode);
 
                 //OPEN URL
                 XmlNode openUrlNode = buttonNode.SelectSingleNode("openurl");
-                BaseManager.EvaluateOpenUrlNode(openUrlNode);
+                EvaluateOpenUrlNode(openUrlNode);
 
                 //START VIDEO
                 XmlNode startVideoNode = buttonNode.SelectSingleNode("startvideo");
-                BaseManager.EvaluateStartVideoNode(startVideoNode);
+                EvaluateStartVideoNode(startVideoNode);
 
                 //START MUSIC
                 XmlNode startMusicNode = buttonNode.SelectSingleNode("startmusic");
-                BaseManager.EvaluateStartMusicNode(startMusicNode);
+                EvaluateStartMusicNode(startMusicNode);
 
                 //SOUNDFX
                 XmlNode soundfxNode = buttonNode.SelectSingleNode("soundfx");
-                BaseManager.EvaluateSoundfxNode(soundfxNode);
+                EvaluateSoundfxNode(soundfxNode);
 
                 //ZOOM IMAGE
                 XmlNode zoomImageNode = buttonNode.SelectSingleNode("zoomimage");
-                BaseManager.EvaluateZoomImageNode(zoomImageNode);
+                EvaluateZoomImageNode(zoomImageNode);
 
                 //CONSIDERATION
                 XmlNode considerationNode = buttonNode.SelectSingleNode("consideration");
-                BaseManager.EvaluateConsiderationNode(considerationNode, EpisodeManager.ConsiderationsTextPrefab);
+                EvaluateConsiderationNode(considerationNode, EpisodeManager.ConsiderationsTextPrefab);
 
                 // Anotações
                 XmlNodeList noteNodeList = buttonNode.SelectNodes("notes/note");
-                BaseManager.EvaluateNotesNodeList(noteNodeList);
+                EvaluateNotesNodeList(noteNodeList);
 
                 //INVENTORY ITEM
                 XmlNodeList inventoryItemNodeList = buttonNode.SelectNodes("items/item");
-                BaseManager.EvaluateItemsNodeList(inventoryItemNodeList, EventManager.EventStatusList);
+                EvaluateItemsNodeList(inventoryItemNodeList, EventManager.EventStatusList);
 
                 //DIALOGUE
                 XmlNode dialogueNode = buttonNode.SelectSingleNode("dialogue");
-                BaseManager.EvaluateDialogueNode(dialogueNode);
+                EvaluateDialogueNode(dialogueNode);
 
                 //CHANGE POSITION
                 XmlNode changePositionNode = buttonNode.SelectSingleNode("changeposition");
@@ -678,21 +678,21 @@ public class RoomsManager : BaseManager
 
                 // Estatísticas
                 XmlNodeList statNodeList = buttonNode.SelectNodes("statistics/statistic");
-                BaseManager.EvaluateStatisticsNodeList(statNodeList);               
+                EvaluateStatisticsNodeList(statNodeList);               
 
                 //EVENT
                 // Set Event Status and Execute his Actions, if present
                 XmlNodeList eventNodeList = buttonNode.SelectNodes("events/event");
-                BaseManager.EvaluateEventsNodeList(eventNodeList, EventManager.EventStatusList);
+                EvaluateEventsNodeList(eventNodeList, EventManager.EventStatusList);
 
                 //REFRESH ROOM
                 XmlNode refreshRoomNode = buttonNode.SelectSingleNode("refreshRoom");
                 // Refresh runs before the room change, so changeroom stays the last action.
-                BaseManager.EvaluateRefreshRoomNode(refreshRoomNode);
+                EvaluateRefreshRoomNode(refreshRoomNode);
 
                 //CHANGE ROOM
                 XmlNode changeRoomNode = buttonNode.SelectSingleNode("changeroom");
-                BaseManager.EvaluateChangeRoomNode(changeRoomNode, ref enviromentalTextStep);
+                EvaluateChangeRoomNode(changeRoomNode, ref enviromentalTextStep);
             }
             // Both flags are cleared after every click, so a counter trigger skips only the click
             // that caused it.
@@ -797,48 +797,48 @@ public class RoomsManager : BaseManager
 
         //Set Counter
         XmlNode setCounterNode = eventNode.SelectSingleNode("setcounter");
-        BaseManager.EvaluateSetCounterNode(setCounterNode);
+        EvaluateSetCounterNode(setCounterNode);
 
         //SAVEGAME
         XmlNode savegameNode = eventNode.SelectSingleNode("savegame");
-        BaseManager.EvaluateSaveGameNode(savegameNode);
+        EvaluateSaveGameNode(savegameNode);
 
         //CONSIDERATION
         XmlNode considerationNode = eventNode.SelectSingleNode("consideration");
-        BaseManager.EvaluateConsiderationNode(considerationNode, EpisodeManager.ConsiderationsTextPrefab);
+        EvaluateConsiderationNode(considerationNode, EpisodeManager.ConsiderationsTextPrefab);
 
         //DIALOGUE
         XmlNode dialogueNode = eventNode.SelectSingleNode("dialogue");
-        BaseManager.EvaluateDialogueNode(dialogueNode);
+        EvaluateDialogueNode(dialogueNode);
 
         //EVENT
         // Set Event Status and Execute his Actions, if present
         XmlNodeList eventNodeList = eventNode.SelectNodes("events/event");
-        BaseManager.EvaluateEventsNodeList(eventNodeList, eventList);
+        EvaluateEventsNodeList(eventNodeList, eventList);
 
         // Anotações
         XmlNodeList noteNodeList = eventNode.SelectNodes("notes/note");
-        BaseManager.EvaluateNotesNodeList(noteNodeList);
+        EvaluateNotesNodeList(noteNodeList);
 
         //INVENTORY ITEM
         XmlNodeList inventoryItemNodeList = eventNode.SelectNodes("items/item");
-        BaseManager.EvaluateItemsNodeList(inventoryItemNodeList, eventList);
+        EvaluateItemsNodeList(inventoryItemNodeList, eventList);
 
         // SOUNDFX
         XmlNode soundfxNode = eventNode.SelectSingleNode("soundfx");
-        BaseManager.EvaluateSoundfxNode(soundfxNode);
+        EvaluateSoundfxNode(soundfxNode);
 
         //INSTANTIATE PREFAB
         XmlNode instantiatePrefabNode = eventNode.SelectSingleNode("instantiateprefab");
-        BaseManager.EvaluateInstatiatePrefabNode(instantiatePrefabNode);
+        EvaluateInstatiatePrefabNode(instantiatePrefabNode);
 
         //START VIDEO
         XmlNode startVideoNode = eventNode.SelectSingleNode("startvideo");
-        BaseManager.EvaluateStartVideoNode(startVideoNode);
+        EvaluateStartVideoNode(startVideoNode);
 
         // Estatísticas
         XmlNodeList statNodeList = eventNode.SelectNodes("statistics/statistic");
-        BaseManager.EvaluateStatisticsNodeList(statNodeList);      
+        EvaluateStatisticsNodeList(statNodeList);      
     }
 
     /// <summary>
