@@ -39,9 +39,9 @@ public class BackgroundButtonBehaviour : ButtonBehaviour, IPointerEnterHandler, 
 
     void LateUpdate()
     {
-        // Restores the default cursor every frame while nothing is hovered and no item is held,
-        // overriding leftover cursor changes.
-        if (!isMouseInside && InventoryManager.Selected == null)
+        // Restores the default cursor every frame while nothing is hovered, no item is held and
+        // examine mode is off, overriding leftover cursor changes.
+        if (!isMouseInside && InventoryManager.Selected == null && !InventoryManager.ExamineActive)
         {
             Cursor.SetCursor(Resources.Load<Texture2D>(ResourcesEnum.DefaultCursor.ToString()), new Vector2(0, 0), CursorMode.Auto);
         }
