@@ -82,7 +82,7 @@ public class CommentaryManager : BaseManager
         TextComponent.text = textToShow;
         if (waitLag > 0)
         {
-            Instance.StartCoroutine(ClearCommentaryRoutine(waitLag));
+            Instance.StartCoroutine(ClearCommentaryRoutine(waitLag, lastBehaviour));
         }
     }
 
