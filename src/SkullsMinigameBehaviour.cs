@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Memory puzzle: the player repeats a growing sequence of skulls whose eyes light up, over six
 /// rounds.
 /// </summary>
-public class SkullsMinigameBehaviour : BaseManager
+public class SkullsMinigameBehaviour : BaseManager, IMinigameBehaviour
 {
     public bool eraseFirstRunSaved = false;
     public string eventToActivate = "A2";
@@ -23,6 +23,15 @@ public class SkullsMinigameBehaviour : BaseManager
     private int currentStep;
     private List<int> insertedSequence;
     private int[] currentSequence;
+    private MinigameActionsConfiguration winActions;
+
+    public float[] Options { get; set; }
+
+    public void SetWinMinigameActions(MinigameActionsConfiguration actions)
+    {
+        winActions = actions;
+    }
+
     /// <summary>
     /// Static, so the first-run flag is shared by every instance and persists across scene reloads
     /// in the same session.
@@ -217,6 +226,13 @@ public class SkullsMinigameBehaviour : BaseManager
             StringsEnum.Konrad,
             new Color(255 / 255f, 204 / 255f, 0 / 255f), "3");
             EpisodeManager.ActiveRoom.SendMessage("DrawActionButtons");
+            EvaluateDialogueNode(winActions.DialogueNode);
+            EvaluateConsiderationNode(winActions.ConsiderationNode, EpisodeManager.ConsiderationsTextPrefab);
+            if (winActions.ItemsNode != null)
+            {
+                EvaluateItemsNodeList(winActions.ItemsNode.SelectNodes("item"), EventManager.EventStatusList);
+            }
+            EvaluateSoundfxNode(winActions.SoundNode);
             Destroy(gameObject);
 
         }
