@@ -794,7 +794,8 @@ public class BaseManager : MonoBehaviour
 				videoAudioSource.Play ();
 			}
 			
-			this.StartCoroutine (StopVideo (video));
+			// Run by the episode, which stays active: a dialogue that starts a video closes first.
+			EpisodeManager.Instance.StartCoroutine (StopVideo (video));
 		}
 	}
 	
