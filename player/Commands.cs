@@ -209,8 +209,8 @@ public class Commands
 				sb.AppendLine(string.Format("Text {0}: {1}{2}", TextName(go), Indent(text.text), Alpha(text.color)));
 
 			Image image = go.GetComponent<Image>();
-			// An image faded out is not on the screen.
-			if (image != null && image.sprite != null && image.color.a > 0.005f && text == null && !InsideAny(go, buttons))
+			// An image faded out is not on the screen, nor is a mask's.
+			if (image != null && image.sprite != null && image.color.a > 0.005f && text == null && go.GetComponent<Mask>() == null && !InsideAny(go, buttons))
 				sb.AppendLine(string.Format("Image {0}: {1}{2}", TextName(go), image.sprite.name, Alpha(image.color)));
 
 			if (buttons.Contains(go) && go.GetComponent<InventoryItemBehaviour>() == null)
@@ -284,16 +284,20 @@ public class Commands
 		string label = Label(go);
 		string objectName = ObjectName(go);
 		string key = go.name;
+		bool keyIsLabel = false;
 		if (key.EndsWith("(Clone)", StringComparison.Ordinal))
 		{
 			if (objectName != null)
 				key = objectName;
 			else if (!string.IsNullOrEmpty(label))
+			{
 				key = label.Split('\n')[0].Trim();
+				keyIsLabel = true;
+			}
 		}
 
 		StringBuilder sb = new StringBuilder(key);
-		if (!string.IsNullOrEmpty(label) && label != key)
+		if (!string.IsNullOrEmpty(label) && !keyIsLabel)
 			sb.Append(string.Format(" \"{0}\"", label.Replace("\n", " / ")));
 		if (objectName != null && objectName != key)
 			sb.Append(string.Format(" [{0}]", objectName));
@@ -388,7 +392,7 @@ public class Commands
 	static string Label(GameObject go)
 	{
 		Text text = go.GetComponentInChildren<Text>();
-		return text != null ? text.text : null;
+		return text != null ? text.text.Trim() : null;
 	}
 
 	static string ObjectName(GameObject go)

@@ -10,8 +10,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// GAME: the room canvas, the episode's managers, the boxes and panels, the inventory and the
-	/// scene buttons. Objects wake in creation order, so the message box and the inventory are made
-	/// before the EpisodeManager whose Awake hides the one and fills the notepad from the other.
+	/// scene buttons. Objects wake in creation order, so the message box is made before the
+	/// EpisodeManager: it registers itself in its Awake, which would not run once the other hides it.
 	/// </summary>
 	static void BuildGame()
 	{
@@ -19,7 +19,9 @@ public static partial class Scenes
 		eventSystem.AddComponent<EventSystem>();
 
 		GameObject audio = Create("AudioManager");
-		audio.AddComponent<AudioSource>();
+		AudioSource music = audio.AddComponent<AudioSource>();
+		music.loop = true;
+		music.playOnAwake = false;
 		audio.AddComponent<AudioManager>();
 
 		CreateText("Commentary", null).gameObject.AddComponent<CommentaryManager>();

@@ -20,7 +20,11 @@ public static partial class Scenes
 	{
 		// Objects wake in creation order: the box registers itself before the menu shows a message.
 		GameObject audio = Create("AudioManager");
-		audio.AddComponent<AudioSource>().clip = Clip(MenuMusicName);
+		AudioSource menuMusic = audio.AddComponent<AudioSource>();
+		menuMusic.clip = Clip(MenuMusicName);
+		menuMusic.loop = true;
+		// The menu manager starts the music, and only when the options let it.
+		menuMusic.playOnAwake = false;
 		audio.AddComponent<AudioManager>();
 
 		Text commentary = CreateText("Commentary", null);
