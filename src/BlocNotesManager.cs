@@ -75,6 +75,7 @@ public class BlocNotesManager : BaseManager
         // Initialize generics
         BlocNotesWritingSound = (AudioClip)Resources.Load("WritingSound");
         BlocNotesPages = new List<GameObject>();
+        NewNotesToRead = false;
         ClearButtons(pageButtonContainer);
 
         // Disable Bloc Notes
