@@ -25,6 +25,7 @@ public class BlocNotesPageBehaviour : BaseManager
         XmlNodeList pageResultList = BlocNotesManager.XmlNotes.DocumentElement.SelectNodes(pageXpath);
         // Pages are tried in document order; the first with activeif true and disabledif false
         // wins.
+        this.pageNode = null;
         foreach (XmlNode node in pageResultList)
         {
             XmlAttribute activeIfAttribute = node.Attributes["activeif"];
@@ -40,8 +41,6 @@ public class BlocNotesPageBehaviour : BaseManager
         transform.Find("Text").GetComponent<Text>().color = Color.black;
         BlocNotesManager.Selected = gameObject;
 
-        // pageNode is never cleared, so after one match a later click can still show that earlier
-        // page.
         if (pageNode != null)
         {
             InsertNotes();
