@@ -59,6 +59,9 @@ public static partial class Scenes
 		videoPanel.AddComponent<AudioSource>();
 		videoCanvas.SetActive(false);
 
+		// Made before the EpisodeManager: its Start forces LoadGame before the one that reads it.
+		Create("Debug").AddComponent<DebugBehaviour>().debugMode = false;
+
 		GameObject episode = Create("EpisodeManager");
 		EpisodeManager manager = episode.AddComponent<EpisodeManager>();
 		manager.startingRoom = roomCanvas;
@@ -81,8 +84,6 @@ public static partial class Scenes
 		episode.AddComponent<ExamineItemManager>().inputXmlFile = Resources.Load<TextAsset>("Ep1ExamineItems");
 		episode.AddComponent<InventoryObjectClickManager>().inputXmlFile = Resources.Load<TextAsset>("Ep1InventoryObjectClick");
 		episode.AddComponent<ObjectInteractionManager>().inputXmlFile = Resources.Load<TextAsset>("Ep1ObjectInteractions");
-
-		Create("Debug").AddComponent<DebugBehaviour>().debugMode = false;
 
 		// Loaded by name from the room data and the scripts.
 		Prefab("ButtonMask", BuildButtonMaskPrefab);

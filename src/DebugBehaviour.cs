@@ -41,8 +41,8 @@ public class DebugBehaviour : MonoBehaviour
 
     void Start()
     {
-        // Applies once and only after episode setup, so the forced values override the loaded
-        // state.
+        // Applies once and only after episode setup, before EpisodeManager's Start reads the
+        // forced LoadGame (a loaded game then replaces the forced events).
         if (EpisodeManager.SetupReady && firstEnable)
         {
             if (debugMode)
