@@ -213,6 +213,11 @@ public class Commands
 			if (image != null && image.sprite != null && image.color.a > 0.005f && text == null && !InsideAny(go, buttons))
 				sb.AppendLine(string.Format("Image {0}: {1}{2}", TextName(go), image.sprite.name, Alpha(image.color)));
 
+			// A texture shown on its own, such as a movie on the video canvas.
+			RawImage rawImage = go.GetComponent<RawImage>();
+			if (rawImage != null && rawImage.texture != null)
+				sb.AppendLine(string.Format("Image {0}: {1}", TextName(go), rawImage.texture.name));
+
 			if (buttons.Contains(go) && go.GetComponent<InventoryItemBehaviour>() == null)
 				sb.AppendLine("Button " + DescribeButton(go));
 		}

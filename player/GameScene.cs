@@ -19,7 +19,8 @@ public static partial class Scenes
 		eventSystem.AddComponent<EventSystem>();
 
 		GameObject audio = Create("AudioManager");
-		audio.AddComponent<AudioSource>();
+		// The room music loops until the game changes or stops it.
+		audio.AddComponent<AudioSource>().loop = true;
 		audio.AddComponent<AudioManager>();
 
 		CreateText("Commentary", null).gameObject.AddComponent<CommentaryManager>();
@@ -46,6 +47,8 @@ public static partial class Scenes
 		OnClick(CreateButton("Thinking", hud, "Thinking"), sceneButtons, "ThinkingButtonClick");
 		OnClick(CreateButton("Examine", hud, "Examine"), sceneButtons, "ExamineItemButtonClick");
 		Button notepad = CreateButton("NotepadButton", hud, "Notepad");
+		CreateOptionsButton("MusicOption", hud, true, "Music on or off");
+		CreateOptionsButton("SoundsOption", hud, false, "Sounds on or off");
 
 		GameObject dialogBox = CreateDialogBox();
 		GameObject examinePictureBox = CreateExaminePictureBox();
@@ -157,6 +160,20 @@ public static partial class Scenes
 		OnClick(close, close.gameObject.AddComponent<ButtonActionBehaviour>(), "HideObject", menuBox);
 		menuBox.SetActive(false);
 		return menuBox;
+	}
+
+	/// <summary>
+	/// An icon that turns the music or the sounds on and off, with its commentary on hover.
+	/// </summary>
+	static void CreateOptionsButton(string name, GameObject parent, bool isMusic, string commentary)
+	{
+		Button button = CreateButton(name, parent);
+		OptionsButtonBehaviour options = button.gameObject.AddComponent<OptionsButtonBehaviour>();
+		options.isMusic = isMusic;
+		options.commentaryText = commentary;
+		OnClick(button, options, "OnClick");
+		OnPointer(button.gameObject, EventTriggerType.PointerEnter, options, "OnMouseEnter");
+		OnPointer(button.gameObject, EventTriggerType.PointerExit, options, "OnMouseExit");
 	}
 
 	/// <summary>
