@@ -141,7 +141,9 @@ public class DialogueTests
 		game.Run("wait 0.1", "click Next");
 		Assert.False(Open());
 		Assert.Equal("MuralVideo", EpisodeManager.VideoCanvas.GetComponentInChildren<RawImage>(true).texture.name);
-		Assert.False(EpisodeManager.VideoCanvas.activeSelf); // a blank video ends at once
+		Assert.True(EpisodeManager.VideoCanvas.activeSelf);
+		game.Run("wait 1.2");
+		Assert.False(EpisodeManager.VideoCanvas.activeSelf); // its 1 s sound track is over
 
 		DialogueManager.StartDialogue("Room");
 		game.Run("wait 0.1", "click Next", "wait 2");
