@@ -47,6 +47,17 @@ public class BaseManager : MonoBehaviour
 			float.TryParse (positionAttribute.Value.Trim (), out absY);
 		}
 		
+		// changeposition writes "x;y" in these units: position replaces absX/absY, offset is added.
+		foreach (string name in new string[] { "position", "offset" }) {
+			positionAttribute = buttonNode.Attributes [name];
+			if (positionAttribute != null) {
+				string[] values = positionAttribute.Value.Trim ().Split (';');
+				Vector2 value = new Vector2 (float.Parse (values [0].Replace (",", ".")), float.Parse (values [1].Replace (",", ".")));
+				absX = name == "offset" ? absX + value.x : value.x;
+				absY = name == "offset" ? absY + value.y : value.y;
+			}
+		}
+		
 		return new Vector2 (absX, absY);
 	}
 
