@@ -273,7 +273,8 @@ public class BaseManager : MonoBehaviour
 	{
 		// Step 1 is set before the room changes so that the new room starts with its left-side
 		// environmental text.
-		enviromentalTextStep = 1;	//We display the enviromental text on the left
+		if (changeRoomNode != null)
+			enviromentalTextStep = 1;	//We display the enviromental text on the left
 		EvaluateChangeRoomNode (changeRoomNode);
 	}
 
