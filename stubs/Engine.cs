@@ -110,14 +110,7 @@ namespace UnityEngine
         {
             frame++;
             time += FrameTime;
-            foreach (Behaviour b in behaviours.ToArray())
-            {
-                if (b.enabledCalled && !b.started && !b.destroyed)
-                {
-                    b.started = true;
-                    b.EngineStart();
-                }
-            }
+            StartPending();
             foreach (Behaviour b in behaviours.ToArray())
             {
                 if (b.enabledCalled && b.started && !b.destroyed)
@@ -139,6 +132,20 @@ namespace UnityEngine
             mouseDown = false;
         }
 
+        // As in Unity, Start runs before the frame's input reaches any object, so pointer input
+        // given between frames first starts the objects made in the last one.
+        static void StartPending()
+        {
+            foreach (Behaviour b in behaviours.ToArray())
+            {
+                if (b.enabledCalled && !b.started && !b.destroyed)
+                {
+                    b.started = true;
+                    b.EngineStart();
+                }
+            }
+        }
+
         public static void Run(float seconds)
         {
             double end = time + seconds;
@@ -151,6 +158,7 @@ namespace UnityEngine
         public static void Click(GameObject target)
         {
             mouseDown = true;
+            StartPending();
             if (Reachable(target, true))
             {
                 Button button = target.GetComponent<Button>();
@@ -164,6 +172,7 @@ namespace UnityEngine
 
         public static void PointerEnter(GameObject target)
         {
+            StartPending();
             if (Reachable(target, false))
             {
                 PointerEventData data = new PointerEventData(EventSystem.current);
@@ -179,6 +188,7 @@ namespace UnityEngine
 
         public static void PointerExit(GameObject target)
         {
+            StartPending();
             if (Reachable(target, false))
             {
                 PointerEventData data = new PointerEventData(EventSystem.current);
