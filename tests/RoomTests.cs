@@ -62,9 +62,11 @@ public class RoomTests
 
 		string look = game.Run("look");
 		Assert.Contains("Room RoomA, background RoomAA", look);
-		Assert.Contains("Image ButtonMask(Clone): roomAAbutton1_Mask\nButton DoorToCrypt\nButton Bell\nButton Rug (not interactable)", look.Replace("\r", ""));
+		Assert.Contains("Button DoorToCrypt\nButton Bell\nButton Rug (not interactable)", look.Replace("\r", ""));
 		Assert.Equal("RoomAAelement4Animator", EpisodeManager.SceneBackground.GetComponent<Animator>().runtimeAnimatorController.name);
-		Assert.Equal("0.5,0.25-0.6,0.35", Anchors(Button("DoorToCrypt").parent));
+		Transform mask = Button("DoorToCrypt").parent;
+		Assert.Equal("roomAAbutton1_Mask", mask.GetComponent<Mask>().GetComponent<Image>().sprite.name);
+		Assert.Equal("0.5,0.25-0.6,0.35", Anchors(mask));
 		Assert.Equal("0.5,0.2-0.55,0.4", Anchors(Button("Bell")));
 		Assert.Equal("RoomAAbutton5Animator", Button("Bell").GetComponent<Animator>().runtimeAnimatorController.name);
 		Assert.Equal("roomAAelement1", Button("Rug").GetComponent<Image>().sprite.name);
