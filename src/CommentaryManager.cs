@@ -54,10 +54,10 @@ public class CommentaryManager : BaseManager
     public static void ClearCommentary(MonoBehaviour behaviour, float waitLag = 0)
     {
         // A background button can always clear; other behaviours only clear the commentary they
-        // last showed.
+        // last showed. Either way it is the commentary shown now that is cleared.
         if (behaviour is BackgroundButtonBehaviour || lastBehaviour == behaviour)
         {
-            Instance.StartCoroutine(ClearCommentaryRoutine(waitLag, behaviour));
+            Instance.StartCoroutine(ClearCommentaryRoutine(waitLag, lastBehaviour));
         }
     }
 
@@ -94,7 +94,7 @@ public class CommentaryManager : BaseManager
         }
 
         // Another behaviour may have shown new text during the wait, so the text is only cleared
-        // if no owner is recorded or the caller is still the owner.
+        // if no owner is recorded or the owner passed in still holds it.
         if (lastBehaviour == null || (behaviour != null && behaviour == lastBehaviour))
         {
             lastBehaviour = null;

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -66,7 +67,7 @@ public class ConsiderationsTextManager : ConsiderationsManager
         {
             // Only one remark per target button: other remarks on the same button are removed
             // before this one is shown.
-            if (targetButton == considerationText.transform.GetChild(1).GetComponent<ConsiderationsTextManager>().TargetButton && considerationText != gameObject)
+            if (targetButton == considerationText.transform.GetChild(1).GetComponent<ConsiderationsTextManager>().TargetButton && considerationText != transform.parent.gameObject)
             {
                 considerationText.transform.GetChild(1).GetComponent<ConsiderationsTextManager>().HideText();
             }
@@ -82,13 +83,14 @@ public class ConsiderationsTextManager : ConsiderationsManager
             followBehaviour.FollowTransform(GetButton(targetButton));
             followBehaviour.enabled = true;
 
+            // Showing the remark again starts its timed hide afresh.
             if (Routine != null)
             {
-                HideText();
+                StopCoroutine(Routine);
             }
-            // The routine runs on the last awakened remark, not always this one. A null waitLag
-            // gives 2 seconds; any other string must parse as a float or this throws.
-            Routine = ConsiderationsText.StartCoroutine(HideConsiderationsRoutine(waitLag == null ? 2.0f : float.Parse(waitLag)));
+            // A null waitLag gives 2 seconds; any other string must parse as a float, with a point
+            // as its decimal separator, or this throws.
+            Routine = StartCoroutine(HideConsiderationsRoutine(waitLag == null ? 2.0f : float.Parse(waitLag, CultureInfo.InvariantCulture)));
 
             // Forces layout so the text size is current before the background is sized to it.
             Canvas.ForceUpdateCanvases();
@@ -108,10 +110,7 @@ public class ConsiderationsTextManager : ConsiderationsManager
         // Stops the pending timed hide so it cannot run on an object that is being destroyed.
         if (Routine != null)
         {
-            if (ConsiderationsText != null)
-            {
-                ConsiderationsText.StopCoroutine(Routine);
-            }
+            StopCoroutine(Routine);
             Routine = null;
         }
 

@@ -130,6 +130,9 @@ public class RoomTests
 		Assert.DoesNotContain("Text Commentary", game.Run("wait 1.1", "look"));
 		Assert.Contains("Commentary: Bell.", game.Run("point Bell"));
 		Assert.DoesNotContain("Text Commentary", game.Run("point Rug", "look"));
+		// A click on the button clears it too, the pointer still on it.
+		Assert.Contains("Commentary: Bell.", game.Run("point Bell"));
+		Assert.DoesNotContain("Text Commentary", game.Run("click Bell", "wait 0.2", "look"));
 	}
 
 	[Fact]
@@ -179,13 +182,24 @@ public class RoomTests
 	public void ATextConsiderationFollowsItsTargetInItsColourThenHides()
 	{
 		using GameHarness game = Game(Room("RoomA", "", B("Konrad", "absX='400' absY='90'"),
-			B("Candle", "", "<consideration type='TEXT' targetButton='Konrad' rgb='255-0-0' string='Box' waitLag='1'/>")));
+			B("Candle", "", "<consideration type='TEXT' targetButton='Konrad' rgb='255-0-0' string='Box' waitLag='1'/>"),
+			B("Bell", "", "<consideration type='TEXT' targetButton='Candle' rgb='255-0-0' string='EnvText1' waitLag='0.5'/>")));
 
 		Assert.Contains("Text ConsiderationsText(Clone)/Text: Boxed.", game.Run("click Candle", "look"));
 		GameObject text = GameHarness.Find("ConsiderationsText(Clone)").transform.GetChild(1).gameObject;
 		Assert.Equal(Color.red, text.GetComponent<Text>().color);
 		Assert.True(text.GetComponent<DialogueTextBehaviour>().enabled);
 		Assert.DoesNotContain("ConsiderationsText(Clone)", game.Run("wait 1.1", "look"));
+
+		// Shown again after a newer remark, a remark stays for its new time, and no longer.
+		game.Run("click Candle");
+		ConsiderationsTextManager remark = GameHarness.Find<ConsiderationsTextManager>();
+		game.Run("click Bell");
+		remark.ShowText("Again.", StringsEnum.Konrad, Color.red, "1");
+		string shown = game.Run("wait 0.6", "look");
+		Assert.Contains("Text: Again.", shown);
+		Assert.DoesNotContain("One.", shown);
+		Assert.DoesNotContain("ConsiderationsText(Clone)", game.Run("wait 0.6", "look"));
 	}
 
 	[Fact]
