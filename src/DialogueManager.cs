@@ -6,6 +6,7 @@ using System;
 using System.Text.RegularExpressions;
 using UnityEngine.SceneManagement;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// Shows one conversation step at a time from an XML script, with its name, portrait, coloured text
@@ -136,11 +137,13 @@ public class DialogueManager : BaseManager {
 				if (portraitAtt != null) {
 					portraitImage.sprite = Resources.Load<Sprite> (portraitAtt.InnerText.Trim ());
 					portraitImage.transform.gameObject.SetActive (true);
-					// Color takes values from 0 to 1, so 255 clamps to fully opaque white. The
-					// default portrait below is kept but fully transparent.
+					// Color takes values from 0 to 1, so 255 clamps to fully opaque white. Without
+					// a portrait the image is kept but fully transparent, since the texts are
+					// placed under it.
 					portraitImage.color = new Color (255.0f, 255.0f, 255.0f, 255.0f);
 				} else if (defaultPortrait == null) {
-					portraitImage.transform.gameObject.SetActive (false);
+					portraitImage.color = new Color (255.0f, 255.0f, 255.0f, 0.0f);
+					portraitImage.transform.gameObject.SetActive (true);
 				} else {
 					portraitImage.sprite = defaultPortrait;
 					portraitImage.color = new Color (255.0f, 255.0f, 255.0f, 0.0f);
@@ -199,10 +202,9 @@ public class DialogueManager : BaseManager {
 						RelativePositionBehaviour relativeBehaviour = textObject.gameObject.GetComponent<RelativePositionBehaviour> ();
 						textObject.GetComponent<RectTransform> ().pivot = new Vector2 (0.5f, 0.5f);
 						// "position" is a relative position, "x;y". A comma is turned into a
-						// point, so "0,5;0,25" reads as 0.5 and 0.25 under a point-decimal
-						// culture.
+						// point, so "0,5;0,25" reads as 0.5 and 0.25 under any culture.
 						string[] splittedPosition = dialoguesTextNode.Attributes["position"].InnerText.Trim().Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-						Vector2 finalPosition = new Vector2 (float.Parse (splittedPosition [0].Replace (",", ".")), float.Parse (splittedPosition [1].Replace (",", ".")));
+						Vector2 finalPosition = new Vector2 (float.Parse (splittedPosition [0].Replace (",", "."), CultureInfo.InvariantCulture), float.Parse (splittedPosition [1].Replace (",", "."), CultureInfo.InvariantCulture));
 						textObject.transform.localPosition = RelativeToLocalPosition (finalPosition, textObject.transform.parent.GetComponent<RectTransform> ());
 
 						relativeBehaviour.RelativePosition = finalPosition;
@@ -284,7 +286,7 @@ public class DialogueManager : BaseManager {
 		ClearOptions(optionPanel);
 
 		// Two or more choices become buttons and the next button is hidden. A single choice is
-		// bound to the next button instead, and zero choices leave no way on.
+		// bound to the next button instead, and zero choices hide it, leaving no way on.
 		if (choicesList.Count > 1) {
 			nextButton.gameObject.SetActive(false);
 
@@ -315,6 +317,8 @@ public class DialogueManager : BaseManager {
 			}
 		} else if (choicesList.Count > 0) {
 			SetSingleChoice(choicesList[0]);
+		} else {
+			nextButton.gameObject.SetActive(false);
 		}
 	}
 

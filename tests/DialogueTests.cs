@@ -91,6 +91,19 @@ public class DialogueTests
 	}
 
 	[Fact]
+	public void WithNoPortraitAtAllTheTextsStillShowInTheirPlaceWhateverTheSystemsCulture()
+	{
+		GameHarness.InCulture("de-DE", () =>
+		{
+			using GameHarness game = Game(Step(1, Text("Hi.")));
+			GameHarness.Find<DialogueManager>().defaultPortrait = null;
+
+			Assert.Contains("Text DialogueText(Clone)/Text: Hi.", game.Run("click Konrad", "wait 0.1", "look"));
+			Assert.Equal(new Vector2(0.5f, 0.25f), GameHarness.Find("DialogueText(Clone)").GetComponent<RelativePositionBehaviour>().RelativePosition);
+		});
+	}
+
+	[Fact]
 	public void ManyChoicesArePagedFourToAPageWithArrows()
 	{
 		string choices = string.Concat(Enumerable.Range(1, 10).Select(i => Choice("C" + i, "CLOSE")));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -41,6 +42,7 @@ public class GameHarness : IDisposable
 		EpisodeManager.SetupReady = false;
 		EpisodeManager.SaveGameName = null;
 		EpisodeManager.KongregateWrapperObject = null;
+		RoomsManager.BlockEnvironmentalText = false;
 
 		Scenes.Register();
 		SceneManager.LoadScene((int)scene);
@@ -59,6 +61,23 @@ public class GameHarness : IDisposable
 		foreach (string command in commands)
 			sb.Append(Commands.Execute(command));
 		return sb.ToString();
+	}
+
+	/// <summary>
+	/// Runs that part of a test under that culture, as on a system set to it.
+	/// </summary>
+	public static void InCulture(string name, Action run)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(name);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	/// <summary>
