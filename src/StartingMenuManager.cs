@@ -266,10 +266,10 @@ public class StartingMenuManager : BaseManager, IAntyHack
 	{
 		Vector2 cursorHotSpot;
 
-		// Only the selected-object cursor uses (0.5, 0.5) as its hotspot. All others use the
-		// top-left corner.
+		// Only the selected-object cursor has its hotspot at its centre, (16, 16) in pixels as
+		// elsewhere. All others use the top-left corner.
 		if (resource == ResourcesEnum.ObjectSelectedCursor.ToString())
-			cursorHotSpot = new Vector2(0.5f, 0.5f);
+			cursorHotSpot = new Vector2(16f, 16f);
 		else
 			cursorHotSpot = new Vector2(0, 0);
 		
