@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using System.Linq;
 using System.Xml;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 public class BaseManager : MonoBehaviour
 {
@@ -39,12 +40,12 @@ public class BaseManager : MonoBehaviour
 		
 		XmlAttribute positionAttribute = buttonNode.Attributes ["absX"];
 		if (positionAttribute != null) {
-			float.TryParse (positionAttribute.Value.Trim (), out absX);
+			float.TryParse (positionAttribute.Value.Trim (), CultureInfo.InvariantCulture, out absX);
 		}
 		
 		positionAttribute = buttonNode.Attributes ["absY"];
 		if (positionAttribute != null) {
-			float.TryParse (positionAttribute.Value.Trim (), out absY);
+			float.TryParse (positionAttribute.Value.Trim (), CultureInfo.InvariantCulture, out absY);
 		}
 		
 		// changeposition writes "x;y" in these units: position replaces absX/absY, offset is added.
@@ -52,7 +53,7 @@ public class BaseManager : MonoBehaviour
 			positionAttribute = buttonNode.Attributes [name];
 			if (positionAttribute != null) {
 				string[] values = positionAttribute.Value.Trim ().Split (';');
-				Vector2 value = new Vector2 (float.Parse (values [0].Replace (",", ".")), float.Parse (values [1].Replace (",", ".")));
+				Vector2 value = new Vector2 (float.Parse (values [0].Replace (",", "."), CultureInfo.InvariantCulture), float.Parse (values [1].Replace (",", "."), CultureInfo.InvariantCulture));
 				absX = name == "offset" ? absX + value.x : value.x;
 				absY = name == "offset" ? absY + value.y : value.y;
 			}
@@ -67,12 +68,12 @@ public class BaseManager : MonoBehaviour
 		
 		XmlAttribute positionAttribute = buttonNode.Attributes ["relX"];
 		if (positionAttribute != null) {
-			float.TryParse (positionAttribute.Value.Trim (), out relX);
+			float.TryParse (positionAttribute.Value.Trim (), CultureInfo.InvariantCulture, out relX);
 		}
 		
 		positionAttribute = buttonNode.Attributes ["relY"];
 		if (positionAttribute != null) {
-			float.TryParse (positionAttribute.Value.Trim (), out relY);
+			float.TryParse (positionAttribute.Value.Trim (), CultureInfo.InvariantCulture, out relY);
 		}
 		
 		return new Vector2 (relX, relY);
@@ -83,11 +84,10 @@ public class BaseManager : MonoBehaviour
 		string waitLag = null;
 		if (buttonNode.Attributes ["waitLag"] != null)
 			try {
-				waitLag = buttonNode.Attributes ["waitLag"].InnerText.Trim ();
-				// This parse only checks the value. The raw string is still returned with any
-				// comma in it, so callers that do float.Parse without replacing the comma may read
-				// it differently.
-				float.Parse (waitLag.Replace (",", "."));
+				waitLag = buttonNode.Attributes ["waitLag"].InnerText.Trim ().Replace (",", ".");
+				// This parse only checks the value. A comma is returned as a point, so callers read
+				// it with the invariant culture.
+				float.Parse (waitLag, CultureInfo.InvariantCulture);
 			} catch {
 				// A value that does not parse is treated as if the attribute were missing, so
 				// callers fall back to their own default.
@@ -430,7 +430,7 @@ public class BaseManager : MonoBehaviour
 			
 			string waitLagString = GetWaitLagAttribute (commentaryNode);
 			// A missing or unparsable waitLag falls back to 0.5 seconds.
-			float waitLag = waitLagString == null ? 0.5f : float.Parse (waitLagString);
+			float waitLag = waitLagString == null ? 0.5f : float.Parse (waitLagString, CultureInfo.InvariantCulture);
 			
 			CommentaryManager.ShowCommentary (this, commentaryNode.InnerText.Trim (), waitLag);
 		}
@@ -613,9 +613,9 @@ public class BaseManager : MonoBehaviour
 			string minigameResource = minigameNode.Attributes ["resource"].InnerText.Trim ();
 			
 			// options are separated by ";", for example "1;2.5;3". Empty entries are dropped, and
-			// float.Parse uses the current culture.
+			// a point is the decimal separator whatever the culture.
 			float[] options = Array.ConvertAll<String, float> (minigameNode.Attributes ["options"].InnerText.Trim ().Split (new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries), (String e) => {
-				return float.Parse (e);
+				return float.Parse (e, CultureInfo.InvariantCulture);
 			});
 			
 			XmlNode dialogueNode = minigameNode.SelectSingleNode ("dialogue");
@@ -653,7 +653,7 @@ public class BaseManager : MonoBehaviour
 
 	protected static Vector2 RelativeToLocalPosition (string[] positionValues, RectTransform containerTransform)
 	{
-		Vector2 relativePosition = new Vector2 (float.Parse (positionValues [0].Replace (",", ".")), float.Parse (positionValues [1].Replace (",", ".")));
+		Vector2 relativePosition = new Vector2 (float.Parse (positionValues [0].Replace (",", "."), CultureInfo.InvariantCulture), float.Parse (positionValues [1].Replace (",", "."), CultureInfo.InvariantCulture));
 		
 		return RelativeToLocalPosition (relativePosition, containerTransform);
 	}
@@ -720,10 +720,9 @@ public class BaseManager : MonoBehaviour
 		commentaryBehaviour.textToShow = buttonCommentary;
 		commentaryBehaviour.objectName = buttonText;
 		
-		// waitLagValue is parsed without replacing commas, so it should use the current culture's
-		// decimal separator.
+		// waitLagValue comes from GetWaitLagAttribute, with a point as its decimal separator.
 		if (waitLagValue != null)
-			commentaryBehaviour.waitLag = float.Parse (waitLagValue);
+			commentaryBehaviour.waitLag = float.Parse (waitLagValue, CultureInfo.InvariantCulture);
 		
 		//Action invokation
 		if (onClickDelegate != null)

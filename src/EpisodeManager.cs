@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
+using System.Globalization;
 using NorsaTor.ExtensionMethods;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -903,7 +904,7 @@ public class OptionsManager : BaseManager
         set
         {
             volume = value;
-            PlayerPrefs.SetString(VolumePlayerPrefString, volume.ToString());
+            PlayerPrefs.SetString(VolumePlayerPrefString, volume.ToString(CultureInfo.InvariantCulture));
         }
     }
 
@@ -974,9 +975,9 @@ public class OptionsManager : BaseManager
         // The Volume property
         string p3 = PlayerPrefs.GetString(VolumePlayerPrefString);
         if ( !string.IsNullOrEmpty(p3) ) {
-            // The volume is stored as text and parsed with the current culture's number format, in
-            // the same way Volume.ToString wrote it.
-            volume = Single.Parse(p3);
+            // The volume is stored as text with a point as its decimal separator; a comma stored
+            // under another culture is read as a point.
+            volume = Single.Parse(p3.Replace(",", "."), CultureInfo.InvariantCulture);
         }
         else {
             // Create the PlayerPrefs if the string is null (PlayerPrefs doesn't exist)

@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 using System.Xml;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Loads every room file listed in the master XML into one document, then builds and refreshes the
@@ -456,7 +457,7 @@ public class RoomsManager : BaseManager
         {
             string xPath = string.Format("step[@id='{0}']", enviromentalTextStep);
             XmlNode stepNode = enviromentalTextNode.SelectSingleNode(xPath);
-            float stepTime = float.Parse(stepNode.Attributes["time"].InnerText.Trim());
+            float stepTime = float.Parse(stepNode.Attributes["time"].InnerText.Trim(), CultureInfo.InvariantCulture);
 
             XmlNodeList considerationsNodeList = stepNode.SelectNodes("consideration");
             foreach (XmlNode considerationNode in considerationsNodeList)
@@ -659,7 +660,7 @@ public class RoomsManager : BaseManager
                                 // With counterMultiplier "2,5;-1" and counterValue 4, the offset
                                 // becomes 10;-4. Commas are accepted as decimal marks, and the
                                 // pair needs two entries.
-                                Vector2 offset = new Vector2(float.Parse(offsetValue[0].Replace(",",".")) * counterValue, float.Parse(offsetValue[1].Replace(",", ".")) * counterValue);
+                                Vector2 offset = new Vector2(float.Parse(offsetValue[0].Replace(",","."), CultureInfo.InvariantCulture) * counterValue, float.Parse(offsetValue[1].Replace(",", "."), CultureInfo.InvariantCulture) * counterValue);
                                 XmlAttribute offsetAttribute = btn.Attributes["offset"];
                                 if(offsetAttribute != null)
                                 {

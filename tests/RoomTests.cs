@@ -277,6 +277,32 @@ public class RoomTests
 	}
 
 	[Fact]
+	public void DecimalsReadAlikeWithAPointOrACommaWhateverTheSystemsCulture()
+	{
+		foreach (string culture in new[] { "en-US", "de-DE" })
+			GameHarness.InCulture(culture, () =>
+			{
+				string step = "<step id='{0}' time='0.5'><consideration type='TEXT' targetButton='Bell' rgb='255-0-0' string='EnvText{0}'/></step>";
+				using GameHarness game = Game(Room("RoomA", "<counterconfig resetValue='0' maxValue='9' isCounter='true'/><environmentaltext>"
+					+ string.Format(step, 1) + string.Format(step, 2) + "</environmentaltext>",
+					B("Candle", "relX='0.5' relY='0.25' waitLag='0,5'", "<setcounter/><changeposition name='Candle' counterMultiplier='40.5;0'/><refreshRoom/>"),
+					B("Konrad", "", "<consideration type='TEXT' targetButton='Konrad' rgb='255-0-0' string='Box' waitLag='0.5'/>"), B("Bell", "")),
+					("Ep1ObjectInteractions", "<items><item name='Fist'><interaction name='Bell'><commentary waitLag='0,5'>Hm.</commentary></interaction></item></items>"));
+
+				Assert.Equal("0.5,0.25", Min("Candle"));
+				Assert.Equal(0.5f, Button("Candle").GetComponent<CommentaryBehaviour>().waitLag);
+				game.Run("click Candle");
+				Assert.Equal("0.551,0.25", Min("Candle"));
+				Assert.Contains("Text: Two.", game.Run("wait 0.6", "look"));
+				Assert.Contains("Boxed.", game.Run("click Konrad", "look"));
+				Assert.DoesNotContain("Boxed.", game.Run("wait 0.6", "look"));
+				InventoryManager.InsertItem(StringsEnum.Fist, StringsEnum.None, ResourcesEnum.Fist);
+				Assert.Contains("Commentary: Hm.", game.Run("click Fist", "click Bell", "look"));
+				Assert.DoesNotContain("Hm.", game.Run("wait 0.6", "look"));
+			});
+	}
+
+	[Fact]
 	public void MissingOrMalformedAttributesTakeTheirDefaults()
 	{
 		using GameHarness game = Game(Room("RoomA", "", B("Bell", "size='big' isInteractable='maybe' animator='NoSuch'"), B("Candle", "size='20x45'")));
