@@ -176,8 +176,9 @@ public class RoomsManager : BaseManager
         //Start events 
         XmlNodeList startingEventNodeList = activeRoomNode.SelectNodes("startingevent");
         // Starting events write into a copy. The shared status list stays unchanged until every
-        // startingevent has been checked, and is replaced once after the loop.
+        // startingevent has been checked, and takes the copy's changes once after the loop.
         bool[] eventListCopy = (bool[])EventManager.EventStatusList.Clone();
+        bool[] eventListBefore = (bool[])eventListCopy.Clone();
         
         foreach (XmlNode startingEventNode in startingEventNodeList)
         {
@@ -193,8 +194,18 @@ public class RoomsManager : BaseManager
             }
         }
         
-        // A clone is assigned, so later changes to the local copy do not reach the shared list.
-        EventManager.EventStatusList = (bool[])eventListCopy.Clone();       
+        // Only what the starting events changed is written back, so the changes that counter
+        // actions made straight to the shared list are kept.
+        for (int i = 0; i < eventListCopy.Length; i++)
+        {
+            if (eventListCopy[i] != eventListBefore[i])
+            {
+                EventManager.EventStatusList[i] = eventListCopy[i];
+            }
+        }
+        // A counter reached here skips no click.
+        roomEventExecute = false;
+        globalEventExecute = false;
 
         //GLOBAL EVENT
         XmlNode globalEvent = activeRoomNode.SelectSingleNode("globalevent");
@@ -275,7 +286,8 @@ public class RoomsManager : BaseManager
 
         // Atualiza o texto padrão de comentário do plano de fundo
         XmlNodeList commentaryNodes = activeRoomNode.SelectNodes("commentary");
-        if(commentaryNodes.Count > 0)
+        // The component and its pointer listeners are added once; a redraw only sets the text.
+        if(commentaryNodes.Count > 0 && sceneBackground.GetComponent<CommentaryBehaviour>() == null)
         {
             sceneBackground.AddComponent<CommentaryBehaviour>();
 
@@ -294,7 +306,10 @@ public class RoomsManager : BaseManager
             entryPointerExitSceneBackground.callback = new EventTrigger.TriggerEvent();
             entryPointerExitSceneBackground.callback.AddListener((eventData) => { ButtonHideCommentaryEventMethod(sceneBackground); });
             evtPointerExit.triggers.Add(entryPointerExitSceneBackground);
+        }
 
+        if(commentaryNodes.Count > 0)
+        {
             // The first commentary whose conditions pass sets the hover text.
             foreach (XmlNode commentaryNode in commentaryNodes)
             {
@@ -695,11 +710,11 @@ public class RoomsManager : BaseManager
                 XmlNode changeRoomNode = buttonNode.SelectSingleNode("changeroom");
                 EvaluateChangeRoomNode(changeRoomNode, ref enviromentalTextStep);
             }
-            // Both flags are cleared after every click, so a counter trigger skips only the click
-            // that caused it.
-            roomEventExecute = false;
         }
         
+        // Both flags are cleared after every click, so a counter trigger skips only the click
+        // that caused it.
+        roomEventExecute = false;
         globalEventExecute = false;
 
         //Se o valor do xml mudou, então pode reconfigurar os valores do xml e a configuração da sala também

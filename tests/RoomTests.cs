@@ -247,6 +247,19 @@ public class RoomTests
 	}
 
 	[Fact]
+	public void AStartingEventThatReachesTheCounterKeepsItsActionsAndSkipsNoClick()
+	{
+		using GameHarness game = Game(Room("RoomA", "<counterconfig resetValue='0' maxValue='1' isCounter='true'><events><event id='A5' value='true'/></events>"
+			+ "</counterconfig><startingevent><setcounter/><events><event id='A9' value='true'/></events></startingevent>",
+			B("Bell", "", "<events><event id='A8' value='true'/></events>")));
+
+		Assert.True(Ev(Events.A5));
+		Assert.True(Ev(Events.A9));
+		game.Run("click Bell");
+		Assert.True(Ev(Events.A8));
+	}
+
+	[Fact]
 	public void TheGlobalCounterRunsTheGlobalEventAtItsMaxValue()
 	{
 		using GameHarness game = Game(Room("RoomA", "<globalevent counterResetValue='0' counterMaxValue='2' isCounter='true'>"
