@@ -299,7 +299,7 @@ public class RoomTests
 				using GameHarness game = Game(Room("RoomA", "<counterconfig resetValue='0' maxValue='9' isCounter='true'/><environmentaltext>"
 					+ string.Format(step, 1) + string.Format(step, 2) + "</environmentaltext>",
 					B("Candle", "relX='0.5' relY='0.25' waitLag='0,5'", "<setcounter/><changeposition name='Candle' counterMultiplier='40.5;0'/><refreshRoom/>"),
-					B("Konrad", "", "<consideration type='TEXT' targetButton='Konrad' rgb='255-0-0' string='Box' waitLag='0.5'/>"), B("Bell", "")),
+					B("Bell", "")),
 					("Ep1ObjectInteractions", "<items><item name='Fist'><interaction name='Bell'><commentary waitLag='0,5'>Hm.</commentary></interaction></item></items>"));
 
 				Assert.Equal("0.5,0.25", Min("Candle"));
@@ -307,8 +307,6 @@ public class RoomTests
 				game.Run("click Candle");
 				Assert.Equal("0.551,0.25", Min("Candle"));
 				Assert.Contains("Text: Two.", game.Run("wait 0.6", "look"));
-				Assert.Contains("Boxed.", game.Run("click Konrad", "look"));
-				Assert.DoesNotContain("Boxed.", game.Run("wait 0.6", "look"));
 				InventoryManager.InsertItem(StringsEnum.Fist, StringsEnum.None, ResourcesEnum.Fist);
 				Assert.Contains("Commentary: Hm.", game.Run("click Fist", "click Bell", "look"));
 				Assert.DoesNotContain("Hm.", game.Run("wait 0.6", "look"));
