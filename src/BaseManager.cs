@@ -229,7 +229,7 @@ public class BaseManager : MonoBehaviour
 
 	protected static void ShowConsiderationText (GameObject considerationTextPrefab, string text, StringsEnum targetButton, Color color, string waitLag)
 	{
-		GameObject considerationButton = (GameObject)Instantiate (considerationTextPrefab);
+		GameObject considerationButton = Instantiate (considerationTextPrefab);
 		considerationButton.transform.SetParent (EpisodeManager.RoomsManager.transform, false);
 		//Remove starting white-spaces to show correctly each of the jumps
 		considerationButton.transform.GetChild (1).GetComponent<ConsiderationsTextManager> ().ShowText (Regex.Replace (text, @"(^[ ]*)", string.Empty, RegexOptions.Multiline), targetButton, color, waitLag);
@@ -416,7 +416,7 @@ public class BaseManager : MonoBehaviour
 			
 			if (dialogueNode.Attributes ["music"] != null) {
 				string musicResource = dialogueNode.Attributes ["music"].InnerText.Trim ();
-				AudioClip music = (AudioClip)Resources.Load<AudioClip> (musicResource);
+				AudioClip music = Resources.Load<AudioClip> (musicResource);
 				AudioManager.StartMusic (music);
 			}
 			
@@ -440,7 +440,7 @@ public class BaseManager : MonoBehaviour
 	{
 		if (soundfxNode != null) {
 			string resource = soundfxNode.Attributes ["resource"].InnerText.Trim ();
-			EpisodeManager.PlayClip ((AudioClip)Resources.Load<AudioClip> (resource));
+			EpisodeManager.PlayClip (Resources.Load<AudioClip> (resource));
 		}
 	}
 
@@ -448,7 +448,7 @@ public class BaseManager : MonoBehaviour
 	{
 		if (startMusicNode != null) {
 			string musicResource = startMusicNode.Attributes ["resource"].InnerText.Trim ();
-			AudioManager.StartMusic ((AudioClip)Resources.Load<AudioClip> (musicResource));
+			AudioManager.StartMusic (Resources.Load<AudioClip> (musicResource));
 		}
 	}
 
@@ -552,7 +552,7 @@ public class BaseManager : MonoBehaviour
 					// every later arrow starts with the sprite chosen most recently.
 					arrowPrefab.GetComponent<Image> ().sprite = Resources.Load<Sprite> (showButtonNode.Attributes ["isArrow"].InnerText.Trim ());
 					
-					GameObject arrow = Instantiate (arrowPrefab) as GameObject;
+					GameObject arrow = Instantiate (arrowPrefab);
 					arrow.transform.SetParent (childButton.transform, false);
 					
 					this.StartCoroutine (ShowArrow (arrow, secondsToShow));
@@ -635,7 +635,7 @@ public class BaseManager : MonoBehaviour
 			// run only after Options and the win actions are set. The asset itself stays inactive.
 			minigamePrefab.SetActive (false);
 			
-			GameObject minigame = Instantiate (minigamePrefab) as GameObject;
+			GameObject minigame = Instantiate (minigamePrefab);
 			
 			IMinigameBehaviour minigameInterface = minigame.GetComponent<IMinigameBehaviour> ();
 			
@@ -678,19 +678,19 @@ public class BaseManager : MonoBehaviour
 
 	protected void EvaluateInstatiatePrefabNode (string prefabResource, bool createNew)
 	{
-		GameObject instantiatedObject = (GameObject)Resources.Load<GameObject> (prefabResource);
+		GameObject instantiatedObject = Resources.Load<GameObject> (prefabResource);
 		
 		if (createNew)
-			EpisodeManager.InstantiatedList.Add ((GameObject)Instantiate (instantiatedObject));
+			EpisodeManager.InstantiatedList.Add (Instantiate (instantiatedObject));
 		else {
 			GameObject alreadyInstantiatedObject = EpisodeManager.InstantiatedList.Find (delegate (GameObject a) {
 				// An existing instance is matched by its tag, so the prefab's tag must equal its
 				// resource name or a duplicate is created each time.
-				return a.tag.ToString ().Equals (prefabResource);
+				return a.tag.Equals (prefabResource);
 			});
 			
 			if (alreadyInstantiatedObject == null)
-				EpisodeManager.InstantiatedList.Add ((GameObject)Instantiate (instantiatedObject));
+				EpisodeManager.InstantiatedList.Add (Instantiate (instantiatedObject));
 			else
 				alreadyInstantiatedObject.SetActive (true);
 		}
@@ -707,7 +707,7 @@ public class BaseManager : MonoBehaviour
 	                                   bool isInteractable = true)
 	{
 		
-		GameObject button = (GameObject)Instantiate (buttonPrefab);
+		GameObject button = Instantiate (buttonPrefab);
 		
 		Button buttonComponent = button.GetComponent<Button> ();
 		
@@ -786,7 +786,7 @@ public class BaseManager : MonoBehaviour
 	{
 		if (EpisodeManager.VideoCanvas != null) {
 			
-			MovieTexture video = (MovieTexture)Resources.Load<MovieTexture> (videoResource);
+			MovieTexture video = Resources.Load<MovieTexture> (videoResource);
 			GameObject videoPanel = EpisodeManager.VideoCanvas.transform.GetChild (0).gameObject;
 			RawImage videoRawImage = videoPanel.GetComponent<RawImage> ();
 			AudioSource videoAudioSource = videoPanel.GetComponent<AudioSource> ();

@@ -55,7 +55,7 @@ public class BlocNotesManager : BaseManager
         {
             if (BlocNotesManager.blocNotes == null)
             {
-                return InventoryManager.SelectItem((StringsEnum)Enum.Parse(typeof(StringsEnum), "Notepad"), 0);
+                return InventoryManager.SelectItem(StringsEnum.Notepad, 0);
             }
             return null;
         }

@@ -176,7 +176,7 @@ public class DialogueManager : BaseManager {
 
 				XmlNodeList textNodeList = stepNode.SelectNodes("text");
 				foreach(XmlNode dialoguesTextNode in textNodeList) {
-					GameObject textObject = Instantiate(dialogueTextPrefab) as GameObject;
+					GameObject textObject = Instantiate(dialogueTextPrefab);
 					textObject.transform.SetParent(portraitImage.transform, false);
 					dialoguesTextObjectList.Add(textObject);
 
@@ -470,7 +470,7 @@ public class DialogueManager : BaseManager {
 	}
 
 	private void InsertOption(string buttonText, string actionCommand, string gotoId, OptionAction action) {
-		GameObject choiceButton = Instantiate(optionsButtonPrefab) as GameObject;
+		GameObject choiceButton = Instantiate(optionsButtonPrefab);
 		Button optionButton = choiceButton.GetComponent<Button>();
 		Text choiceButtonText = choiceButton.GetComponentInChildren<Text>();
 		choiceButtonText.text = buttonText;

@@ -502,7 +502,7 @@ public class EpisodeManager : BaseManager
                     if (item.GetComponent<Image>().sprite.name != "NotepadBlink")
                         data.InventoryItemResources.Add(resourcename);
                     else
-                        data.InventoryItemResources.Add((ResourcesEnum) Enum.Parse(typeof(ResourcesEnum), ResourcesEnum.Notepad.ToString()));
+                        data.InventoryItemResources.Add(ResourcesEnum.Notepad);
 
                     data.InventoryItemNames.Add(item.GetComponent<InventoryItemBehaviour>().ItemName);
                     data.InventoryItemDescriptions.Add(item.GetComponent<InventoryItemBehaviour>().ItemDescription);
@@ -598,10 +598,10 @@ public class ExamineItemManager : BaseManager
             foreach ( System.Xml.XmlNode itemNode in itemNodes ) {
                 // Checks first whether this node is inactive or disabled by looking for specific events
                 System.Xml.XmlAttribute activeIf = itemNode.Attributes["activeif"];
-                bool isActive = VerifyEvents(activeIf, (bool)true);
+                bool isActive = VerifyEvents(activeIf, true);
                 
                 System.Xml.XmlAttribute disabledIf = itemNode.Attributes["disabledif"];
-                bool isDisabled = VerifyEvents(disabledIf, (bool)false);
+                bool isDisabled = VerifyEvents(disabledIf, false);
 
                 if ( isActive && !isDisabled ) {
 					// Are there any events defined on this interaction?
@@ -666,10 +666,10 @@ public class InventoryObjectClickManager : BaseManager
             foreach ( System.Xml.XmlNode itemNode in itemNodes ) {
                 // Checks first whether this node is inactive or disabled by looking for specific events
                 System.Xml.XmlAttribute activeIf = itemNode.Attributes["activeif"];
-                bool isActive = VerifyEvents(activeIf, (bool)true);
+                bool isActive = VerifyEvents(activeIf, true);
                 
                 System.Xml.XmlAttribute disabledIf = itemNode.Attributes["disabledif"];
-                bool isDisabled = VerifyEvents(disabledIf, (bool)false);
+                bool isDisabled = VerifyEvents(disabledIf, false);
 
                 if ( isActive && !isDisabled ) {
 					// Are there any events defined on this interaction?

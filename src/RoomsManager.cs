@@ -534,7 +534,7 @@ public class RoomsManager : BaseManager
             if(mask != null)
             {
                 GameObject maskObject = Resources.Load<GameObject>("ButtonMask");
-                GameObject maskInstance = Instantiate(maskObject) as GameObject;
+                GameObject maskInstance = Instantiate(maskObject);
                 RectTransform maskInstanceRt = maskInstance.GetComponent<RectTransform>();
                 Image maskInstanceImg = maskInstance.GetComponent<Image>();
                 maskInstanceImg.sprite = mask;

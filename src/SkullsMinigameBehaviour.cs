@@ -165,9 +165,9 @@ public class SkullsMinigameBehaviour : BaseManager, IMinigameBehaviour
 
     private void InstantiateEyeAnimation(int skullIndex)
     {
-        GameObject eyes = Instantiate(eyesLightPrefab) as GameObject;
+        GameObject eyes = Instantiate(eyesLightPrefab);
         // worldPositionStays is false so the eyes keep their prefab local layout inside the skull.
-        eyes.transform.SetParent(skullsTransforms[skullIndex] as Transform, false);
+        eyes.transform.SetParent(skullsTransforms[skullIndex], false);
     }
 
     public void ClickSkull(int skullIndex)
