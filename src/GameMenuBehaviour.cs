@@ -52,9 +52,7 @@ public class GameMenuBehaviour : MonoBehaviour
 
 	public void ToMainMenu()
 	{
-		// Build index 1 is the main menu scene. Index 2, used by the starting menu, is the game
-		// scene.
-		SceneManager.LoadScene(1);
+		SceneManager.LoadScene((int)LevelIndex.MAIN_MENU);
 	}
 
 	public void InitOptions()

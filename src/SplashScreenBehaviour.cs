@@ -4,8 +4,8 @@ using System.Collections;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Fades the screen in, shows streaming progress for level 2 while it is not yet loadable, then
-/// fades out and loads scene 1.
+/// Fades the screen in, shows streaming progress for the game scene while it is not yet loadable,
+/// then fades out and loads the main menu.
 /// </summary>
 public class SplashScreenBehaviour : MonoBehaviour
 {
@@ -18,9 +18,9 @@ public class SplashScreenBehaviour : MonoBehaviour
 
     void Awake ()
     {
-        // If level 2 is already streamed the bar stays hidden; otherwise the bar's starting width
-        // is kept as its full length.
-        if (Application.CanStreamedLevelBeLoaded (2)) {
+        // If the game scene is already streamed the bar stays hidden; otherwise the bar's starting
+        // width is kept as its full length.
+        if (Application.CanStreamedLevelBeLoaded ((int)LevelIndex.GAME)) {
             progressBarObject.SetActive (false);
         }
         else {
@@ -37,7 +37,7 @@ public class SplashScreenBehaviour : MonoBehaviour
     void Update ()
     {
         if (progressBarObject.activeInHierarchy) {
-            float value = Application.GetStreamProgressForLevel (2);
+            float value = Application.GetStreamProgressForLevel ((int)LevelIndex.GAME);
             Vector2 tempSize = progressBar.sizeDelta;
             // Progress runs 0 to 1: a 400-wide bar at 0.37 becomes 148 wide and reads "37%".
             tempSize.x = maxBarWidth * value;
@@ -49,11 +49,11 @@ public class SplashScreenBehaviour : MonoBehaviour
     IEnumerator SceneFade() {
         yield return StartCoroutine (Fade (fadeImage, 1f, 0f));
         yield return new WaitForSeconds (3f);
-        while (!Application.CanStreamedLevelBeLoaded (2)) {
+        while (!Application.CanStreamedLevelBeLoaded ((int)LevelIndex.GAME)) {
             yield return null;
         }
         yield return StartCoroutine (Fade (fadeImage, 0f, 1f));
-        SceneManager.LoadScene (1);
+        SceneManager.LoadScene ((int)LevelIndex.MAIN_MENU);
     }
 
     IEnumerator Fade(Image image, float alphaFrom, float alphaTo){
