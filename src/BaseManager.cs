@@ -471,8 +471,7 @@ public class BaseManager : MonoBehaviour
 	{
 		if (zoomImageNode != null) {
 			string resource = zoomImageNode.Attributes ["resource"].InnerText.Trim ();
-			string description = imageDescription;
-			ShowExaminePictureBox (description, resource);
+			ShowExaminePictureBox (imageDescription, resource);
 		}
 	}
 

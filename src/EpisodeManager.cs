@@ -686,8 +686,8 @@ public class InventoryObjectClickManager : BaseManager
 
 
 					// Are there any events defined on this interaction?
-					System.Xml.XmlNode isntantiatePrefabNode = itemNode.SelectSingleNode("instantiateprefab");
-					EvaluateInstatiatePrefabNode(isntantiatePrefabNode);
+					System.Xml.XmlNode instantiatePrefabNode = itemNode.SelectSingleNode("instantiateprefab");
+					EvaluateInstatiatePrefabNode(instantiatePrefabNode);
 					
 
                     // Are there any events defined on this interaction?
@@ -750,24 +750,24 @@ public class ObjectInteractionManager : BaseManager
                 interactionFound = true;
 
                 // Are there any events defined on this interaction?
-                System.Xml.XmlNode setCounterNode = interactionNode.SelectSingleNode("setcounter");
-                EvaluateSetCounterNode(setCounterNode);
+                System.Xml.XmlNode actionNode = interactionNode.SelectSingleNode("setcounter");
+                EvaluateSetCounterNode(actionNode);
 
                 RoomsManager roomManager = EpisodeManager.ActiveRoom.GetComponent<RoomsManager>();
                 // While a room event runs, only setcounter is applied. Sounds, dialogue, events,
                 // items, saving and room changes are skipped.
                 if ( !roomManager.RoomEventExecute ) { // if you aren't inside a Room-Event (and that happen only if the Room have a RoomEvent)
                     // Are there any events defined on this interaction?
-                    setCounterNode = interactionNode.SelectSingleNode("soundfx");
-                    EvaluateSoundfxNode(setCounterNode);
+                    actionNode = interactionNode.SelectSingleNode("soundfx");
+                    EvaluateSoundfxNode(actionNode);
 
                     // Are there any events defined on this interaction?
                     System.Xml.XmlNode minigameNode = interactionNode.SelectSingleNode("minigame");
                     EvaluateMinigameNode(minigameNode);
 
 					// Are there any events defined on this interaction?
-					System.Xml.XmlNode isntantiatePrefabNode = interactionNode.SelectSingleNode("instantiateprefab");
-					EvaluateInstatiatePrefabNode(isntantiatePrefabNode);
+					System.Xml.XmlNode instantiatePrefabNode = interactionNode.SelectSingleNode("instantiateprefab");
+					EvaluateInstatiatePrefabNode(instantiatePrefabNode);
 
 					// Are there any events defined on this interaction?
 					System.Xml.XmlNode startvideoNode = interactionNode.SelectSingleNode("startvideo");
@@ -778,16 +778,16 @@ public class ObjectInteractionManager : BaseManager
                     EvaluateZoomImageNode(zoomImageNode);
 
 					// Are there any events defined on this interaction?
-                    setCounterNode = interactionNode.SelectSingleNode("commentary");
-                    EvaluateCommentaryNode(setCounterNode);
+                    actionNode = interactionNode.SelectSingleNode("commentary");
+                    EvaluateCommentaryNode(actionNode);
                     
                     // Are there any events defined on this interaction?
-                    setCounterNode = interactionNode.SelectSingleNode("consideration");
-                    EvaluateConsiderationNode(setCounterNode, EpisodeManager.ConsiderationsTextPrefab);
+                    actionNode = interactionNode.SelectSingleNode("consideration");
+                    EvaluateConsiderationNode(actionNode, EpisodeManager.ConsiderationsTextPrefab);
                     
                     // Are there any events defined on this interaction?
-                    setCounterNode = interactionNode.SelectSingleNode("dialogue");
-                    EvaluateDialogueNode(setCounterNode);
+                    actionNode = interactionNode.SelectSingleNode("dialogue");
+                    EvaluateDialogueNode(actionNode);
                     
                     // Are there any events defined on this interaction?
                     System.Xml.XmlNodeList eventNodes = interactionNode.SelectNodes("events/event");
@@ -802,8 +802,8 @@ public class ObjectInteractionManager : BaseManager
                     EvaluateItemsNodeList(itemNodes, eventStatusListCopy);
 
                     // Are there any events defined on this interaction?
-                    setCounterNode = interactionNode.SelectSingleNode("savegame");
-                    EvaluateSaveGameNode(setCounterNode);
+                    actionNode = interactionNode.SelectSingleNode("savegame");
+                    EvaluateSaveGameNode(actionNode);
 
                     // Are there any events defined on this interaction?
                     System.Xml.XmlNodeList statisticNodes = interactionNode.SelectNodes("statistics/statistic");
@@ -951,11 +951,11 @@ public class OptionsManager : BaseManager
     public static void LoadOptions()
     {
         // Sounds e Vocal option
-        string p1 = PlayerPrefs.GetString(SoundsPlayerPrefString);
+        string storedSounds = PlayerPrefs.GetString(SoundsPlayerPrefString);
         // A missing key reads as an empty string. The default is then used and written back, so
         // the key exists from the first run.
-        if ( !string.IsNullOrEmpty(p1) ) {
-            soundsEnabled = Boolean.Parse(p1);
+        if ( !string.IsNullOrEmpty(storedSounds) ) {
+            soundsEnabled = Boolean.Parse(storedSounds);
         }
         else {
             // Create the player preferences if the string is null (PlayerPrefs doesn't exist)
@@ -963,9 +963,9 @@ public class OptionsManager : BaseManager
             PlayerPrefs.SetString(SoundsPlayerPrefString, SoundsEnabled.ToString());
         }
         // Music on property used for single channels off option
-        string p2 = PlayerPrefs.GetString(MusicPlayerPrefString);
-        if ( !string.IsNullOrEmpty(p2) ) {
-            musicEnabled = Boolean.Parse(p2);
+        string storedMusic = PlayerPrefs.GetString(MusicPlayerPrefString);
+        if ( !string.IsNullOrEmpty(storedMusic) ) {
+            musicEnabled = Boolean.Parse(storedMusic);
         }
         else {
             // Create the PlayerPrefs if the string is null (PlayerPrefs doesn't exist)
@@ -973,11 +973,11 @@ public class OptionsManager : BaseManager
             PlayerPrefs.SetString(MusicPlayerPrefString, MusicEnabled.ToString());
         }
         // The Volume property
-        string p3 = PlayerPrefs.GetString(VolumePlayerPrefString);
-        if ( !string.IsNullOrEmpty(p3) ) {
+        string storedVolume = PlayerPrefs.GetString(VolumePlayerPrefString);
+        if ( !string.IsNullOrEmpty(storedVolume) ) {
             // The volume is stored as text with a point as its decimal separator; a comma stored
             // under another culture is read as a point.
-            volume = Single.Parse(p3.Replace(",", "."), CultureInfo.InvariantCulture);
+            volume = Single.Parse(storedVolume.Replace(",", "."), CultureInfo.InvariantCulture);
         }
         else {
             // Create the PlayerPrefs if the string is null (PlayerPrefs doesn't exist)
