@@ -11,7 +11,7 @@ public class StringsBehaviour : MonoBehaviour {
     }
 
     /// <summary>
-    /// Устанавливает этот текст по ссылке на локализованные строки.
+    /// Sets this text to the localized string of that name.
     /// </summary>
     public void UpdateText(){
         // An empty name leaves the text set in the inspector untouched.

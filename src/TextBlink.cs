@@ -32,9 +32,9 @@ public class TextBlink : MonoBehaviour
 		while (true)
 		{
 			// Only the alpha changes, so the inspector colour is kept.
-			text.color = new Color(text.color.r, text.color.g, text.color.b, 1f); ;
+			text.color = new Color(text.color.r, text.color.g, text.color.b, 1f);
 			yield return new WaitForSeconds(1f);
-			text.color = new Color(text.color.r, text.color.g, text.color.b, 0f); ;
+			text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
 			yield return new WaitForSeconds(1f);
 		}
 	}

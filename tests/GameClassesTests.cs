@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The game classes that the first commit lacked, through the game scene that joins them.
+/// The localized strings, the inventory and the thoughts, through the game scene that joins them.
 /// </summary>
 public class GameClassesTests
 {

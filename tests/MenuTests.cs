@@ -3,7 +3,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The menu jobs, played through the player's commands from a fresh start.
+/// The splash screen, the main menu and its options, credits and site lock, played through the
+/// player's commands from a fresh start.
 /// </summary>
 public class MenuTests
 {
