@@ -218,7 +218,7 @@ public class EpisodeManager : BaseManager
     /// <summary>
     /// Initializes the components.
     /// </summary>
-    private new void InitializeComponents()
+    private void InitializeComponents()
     {
         Cursor.SetCursor(Resources.Load<Texture2D>(ResourcesEnum.DefaultCursor.ToString()),new Vector2(0,0), CursorMode.Auto);
         // The overlay image is sized to the current screen before the copy is made, so the
